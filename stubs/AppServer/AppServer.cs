@@ -8,7 +8,8 @@ using KBpReasiBD.ServiceReference;
 
 namespace AppServer
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // Under Mono a fault keeps its reason only with IncludeExceptionDetailInFaults.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppServerService : IAppServerService
     {
         private bool logueado;
