@@ -46,6 +46,8 @@ namespace AppServer
             return arreglo == null ? Convert.ToString(valor) : string.Join(",", arreglo.Select(Texto));
         }
 
+        private static int Cuenta(object[] arreglo) => arreglo == null ? 0 : arreglo.Length;
+
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Console.WriteLine("ProgramLogin|" + Texto(pDataIN));
@@ -72,7 +74,7 @@ namespace AppServer
 
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData)
         {
-            RecsOut = Params == null ? 0 : Params.Length;
+            RecsOut = Cuenta(Params);
             return Llamada("AS_GetRecords", ProviderName, Count, Options, CommandText, Params);
         }
 
@@ -94,7 +96,7 @@ namespace AppServer
         {
             Llamada("Generic", (object)pDataIN);
             pDataOUT = pDataIN;
-            return pDataIN == null ? 0 : pDataIN.Length;
+            return Cuenta(pDataIN);
         }
 
         public DateTime BuscarFechaServidor()
@@ -114,7 +116,7 @@ namespace AppServer
         public int GenerarRMT(object[] pDataIN)
         {
             Llamada("GenerarRMT", (object)pDataIN);
-            return pDataIN == null ? 0 : pDataIN.Length;
+            return Cuenta(pDataIN);
         }
 
         public void AsignaEmpresa(object[] pDataIN) => Llamada("AsignaEmpresa", (object)pDataIN);
@@ -124,7 +126,7 @@ namespace AppServer
             Llamada("EjecutarSQL", (object)pDataIN);
             pDataOUT = pDataIN;
             pStError = "";
-            return pDataIN == null ? 0 : pDataIN.Length;
+            return Cuenta(pDataIN);
         }
 
         public int ExecRemoteFunction(string FunctionName, object[] pDataIn, out object[] pDataOut, out string pStError)
@@ -132,7 +134,7 @@ namespace AppServer
             Llamada("ExecRemoteFunction", FunctionName, pDataIn);
             pDataOut = pDataIn;
             pStError = "";
-            return pDataIn == null ? 0 : pDataIn.Length;
+            return Cuenta(pDataIn);
         }
     }
 }

@@ -66,6 +66,7 @@ namespace KBpReasiBD.Tests
             Assert.Equal(1, Login("", out datos, out error));
             Assert.Equal("Usuario o clave no válidos", error);
         }
+
         private object GetRecords(object parametros, string comando, out int registros)
         {
             object datosPropios = "propios";
