@@ -79,8 +79,9 @@ namespace KBpReasiBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // Only the Channel is kept; the previous channel is not closed here, so calling this
-            // repeatedly leaves earlier channels to be collected.
+            // Only the Channel is kept; the previous channel is aborted, as it may be faulted.
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.IAppServerService>(valueA, valueB).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -128,18 +129,17 @@ namespace KBpReasiBD
             }
             catch (System.ServiceModel.CommunicationException)
             {
-                // On a lost connection or timeout the call is rebuilt, logged in again and retried
+                // On a lost connection the call is rebuilt, logged in again and retried
                 // once; a second failure is not caught here and escapes to the caller as its own
                 // exception.
                 InicializaServer();
                 object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return resultado == null ? DBNull.Value : resultado;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException exp)
             {
-                InicializaServer();
-                object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return resultado == null ? DBNull.Value : resultado;
+                // Not retried: the server may already have applied the delta.
+                throw new COMException(exp.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -584,14 +584,10 @@ namespace KBpReasiBD
                 pDataOUT = pDataOUT2;
                 return kk2;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException exp)
             {
-                InicializaServer();
-                object[] pDataIN2 = (object[])pDataIN;
-                object[] pDataOUT2;
-                int kk2 = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
-                return kk2;
+                // Not retried: the server may already have run the statement.
+                throw new System.Runtime.InteropServices.COMException(exp.GetType().FullName + "  " + Message);
             }
             catch (Exception exp)
             {

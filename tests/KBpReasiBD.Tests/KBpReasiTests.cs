@@ -17,6 +17,7 @@ namespace KBpReasiBD.Tests
         private readonly int port;
         private ServiceHost host;
         private readonly KBpReasi kb = new KBpReasi();
+        private const string Inactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KBpReasiTests()
         {
@@ -99,6 +100,11 @@ namespace KBpReasiBD.Tests
             object datosPropios = "propios";
             Assert.Equal(DBNull.Value, kb.AS_ApplyUpdates("Empleados", "delta", 0, out errores, ref datosPropios));
             Assert.Equal(0, errores);
+
+            // Under Mono the first call after a dropped session times out; the delta is not sent again.
+            CortarConexion();
+            Assert.Equal("System.TimeoutException" + Inactividad,
+                Assert.Throws<COMException>(() => kb.AS_ApplyUpdates("Empleados", "delta", 0, out errores, ref datosPropios)).Message);
         }
 
         [Fact]
@@ -174,6 +180,11 @@ namespace KBpReasiBD.Tests
             Assert.Equal(2, kb.ExecRemoteFunction("Calcular", new object[] { 1, 2 }, out salida, out error));
             Assert.Equal(new object[] { 1, 2 }, (object[])salida);
             Assert.Equal("", error);
+
+            // A timed-out statement is not run again.
+            CortarConexion();
+            Assert.Equal("System.TimeoutException  " + Inactividad,
+                Assert.Throws<COMException>(() => kb.EjecutarSQL(new object[] { "select 1" }, out salida, out error)).Message);
         }
 
         [Fact]
@@ -208,8 +219,7 @@ namespace KBpReasiBD.Tests
 
             CortarConexion();
             object salida;
-            Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
-                Assert.Throws<COMException>(() => kb.Generic(new object[] { "a" }, out salida)).Message);
+            Assert.EndsWith(Inactividad, Assert.Throws<COMException>(() => kb.Generic(new object[] { "a" }, out salida)).Message);
         }
 
         [Fact]
