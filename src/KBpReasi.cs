@@ -161,24 +161,24 @@ namespace KBpReasiBD
 
             
 
-            object[] oBJeto;
+            object[] arrParams;
 
             // A single non-array value is wrapped, so a scalar X is sent as { X }.
             if (Params is object[] && !(Params is System.DBNull))
-                oBJeto = (object[])Params;
+                arrParams = (object[])Params;
             else
             {
-                oBJeto = new object[1];
-                oBJeto[0] = Params;
+                arrParams = new object[1];
+                arrParams[0] = Params;
             }
             
             try
             {
-                var resAlgo = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oBJeto, ref OwnerData);
+                var resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 // Params is reset to an empty string after every successful call; the server's
                 // changes to the array are not copied back to the caller.
                 Params = "";
-                return resAlgo;
+                return resultado;
             }
             catch (System.ServiceModel.FaultException Faultex)
             {
@@ -187,16 +187,16 @@ namespace KBpReasiBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                var resAlgo = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oBJeto, ref OwnerData);
+                var resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 Params = "";
-                return resAlgo;
+                return resultado;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                var resAlgo = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oBJeto, ref OwnerData);
+                var resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 Params = "";
-                return resAlgo;
+                return resultado;
             }
             catch (Exception exp)
             {
@@ -206,22 +206,22 @@ namespace KBpReasiBD
         }
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] oBJeto;
+            object[] arrData;
             
             // Anything that is neither DBNull nor an object array fails the cast and surfaces as a
             // COM error through the last catch.
             if (!(Data is System.DBNull))
-                oBJeto = (object[])Data;
+                arrData = (object[])Data;
             else
             {
-                oBJeto = new object[1];
-                oBJeto[0]="";
+                arrData = new object[1];
+                arrData[0]="";
             }
 
             try
             {
                 
-                return com.AS_DataRequest(ProviderName, oBJeto);    
+                return com.AS_DataRequest(ProviderName, arrData);    
 
             }
             catch (System.ServiceModel.FaultException Faultex)
@@ -231,13 +231,13 @@ namespace KBpReasiBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, oBJeto);    
+                return com.AS_DataRequest(ProviderName, arrData);    
             }
-            catch (System.TimeoutException Exp)
+            catch (System.TimeoutException exp)
             {
                 // Timeouts here are not retried, unlike a lost connection; the caller gets the
                 // inactivity message and must log in again.
-                throw new System.Runtime.InteropServices.COMException(Exp.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(exp.GetType().FullName + Message);
             }
             catch (Exception exp)
             {
@@ -363,9 +363,9 @@ namespace KBpReasiBD
                 g_data_in = p_data_in;
                 object[] pDataIN = (object[])p_data_in;
                 object[] pDataOUT;
-                int kk = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int resultado = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
-                return kk;
+                return resultado;
             }
             catch (System.ServiceModel.FaultException Faultex)
             {
@@ -393,21 +393,21 @@ namespace KBpReasiBD
         }
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] d_i;
+            object[] pDataINI;
             // DBNull is sent as a one-element array holding an empty string, since the contract
             // requires an array.
             if (pDataIN is System.DBNull)
             {
-                d_i = new object[1];
-                d_i[0] = "";
+                pDataINI = new object[1];
+                pDataINI[0] = "";
             }
             else
-                d_i = (object[])pDataIN;
+                pDataINI = (object[])pDataIN;
             try
             {
-                object[] d_o;
-                int result = com.Generic(d_i, out d_o);
-                pDataOUT = d_o;
+                object[] pDataOUTI;
+                int result = com.Generic(pDataINI, out pDataOUTI);
+                pDataOUT = pDataOUTI;
                 return result;
             }
             catch (System.ServiceModel.FaultException Faultex)
@@ -483,9 +483,9 @@ namespace KBpReasiBD
             try
             {
                 object[] pDataIN = (object[])pArrPrograma;
-                object[] pDataOut;
-                com.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
-                pDataOUT = pDataOut;
+                object[] pDataOUTI;
+                com.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out pDataOUTI);
+                pDataOUT = pDataOUTI;
                 
             }
             catch (System.ServiceModel.FaultException Faultex)
@@ -565,9 +565,9 @@ namespace KBpReasiBD
             {
                 object[] pDataINI = (object[])pDataIN;
                 object[] pDataOUTI;
-                int kk = com.EjecutarSQL(pDataINI, out pDataOUTI, out pStError);
+                int resultado = com.EjecutarSQL(pDataINI, out pDataOUTI, out pStError);
                 pDataOUT = pDataOUTI;
-                return kk;
+                return resultado;
             }
             catch (System.ServiceModel.FaultException Faultex)
             {
@@ -578,11 +578,11 @@ namespace KBpReasiBD
                 // The input is cast again for the retry; the out parameters must be assigned on
                 // every successful path, so the retry fills them from its own locals.
                 InicializaServer();
-                object[] pDataIN2 = (object[])pDataIN;
-                object[] pDataOUT2;
-                int kk2 = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
-                return kk2;
+                object[] pDataINI = (object[])pDataIN;
+                object[] pDataOUTI;
+                int resultado = com.EjecutarSQL(pDataINI, out pDataOUTI, out pStError);
+                pDataOUT = pDataOUTI;
+                return resultado;
             }
             catch (System.TimeoutException exp)
             {
@@ -603,9 +603,9 @@ namespace KBpReasiBD
             {
                 object[] pDataINI = (object[])pDataIn;
                 object[] pDataOUTI;
-                int kk = com.ExecRemoteFunction(FunctionName, pDataINI, out pDataOUTI, out pStError);
+                int resultado = com.ExecRemoteFunction(FunctionName, pDataINI, out pDataOUTI, out pStError);
                 pDataOut = pDataOUTI;
-                return kk;
+                return resultado;
             }
             catch (System.ServiceModel.FaultException Faultex)
             {
