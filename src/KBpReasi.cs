@@ -513,9 +513,7 @@ namespace KBpReasiBD
         {
             try
             {
-                object[] pDataIn = (object[])pDataIN;
-                int kk = com.GenerarRMT(pDataIn);
-                return kk;
+                return com.GenerarRMT((object[])pDataIN);
 
             }
             catch (System.ServiceModel.FaultException Faultex)
@@ -539,8 +537,7 @@ namespace KBpReasiBD
         {
             try
             {
-                object[] pDataIn = (object[])pDataIN;
-                com.AsignaEmpresa(pDataIn);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException Faultex)
             {
